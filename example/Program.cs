@@ -135,7 +135,7 @@ public static class Scene
         string texts = main.scenenum switch
         {
             1 => main.ENum.text + " / " + main.ECNum.text,
-            2 => main.RPImage.sprite.name,
+            2 => main.colornums.Count + ": " + main.RPImage.sprite.name,
             3 => main.CPContect2.activeSelf ? "pressed: " + string.Join(" ", Answers(main)) : "pressed: none",
             5 => main.IPResult.text,
             6 => main.SPText.text + ", on: " + string.Join(" ", Colors.Where((color, i) => main.Ts[i].isOn)),

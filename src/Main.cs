@@ -114,7 +114,7 @@ public class Main : MonoBehaviour
                     if(nowcolorablenum + 1 <= level)
                     {
                         colornums.Add(colorableindex[Random.Range(0,colorableindex.Count)]);
-                        while(colornums[colornums.Count - 1] == colornums[colornums.Count - 2])
+                        while(colorableindex.Count >= 2 && colornums[colornums.Count - 1] == colornums[colornums.Count - 2])
                         {
                             colornums[colornums.Count - 1] = colorableindex[Random.Range(0, colorableindex.Count)];
                         }
@@ -242,6 +242,7 @@ public class Main : MonoBehaviour
     }
     public void BuOK()
     {
+        if (!System.Array.Exists(Ts, t => t.isOn)) return;
         TitlePanel.SetActive(true);
         SettingsPanel.SetActive(false);
         TC = SPSlider.value * 2.5f;

@@ -115,6 +115,20 @@ public class GameTests
     }
 
     [Fact]
+    public void SettingsKeepAColourOnAndOneColourRepeats()
+    {
+        main.BuSettings();
+        foreach (var toggle in main.Ts)
+            toggle.isOn = false;
+        main.BuOK();
+        Assert.True(main.SettingsPanel.activeSelf);
+        main.Ts[3].isOn = true;
+        main.BuOK();
+        main.BuStart();
+        Assert.Equal(new[] { 3, 3 }, Clear(Run()));
+    }
+
+    [Fact]
     public void TheCountdownNamesEachLevelWithItsOrdinal()
     {
         var ordinals = new List<string>();
