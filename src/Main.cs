@@ -39,7 +39,7 @@ public class Main : MonoBehaviour
      * 6 SettingsPanel
      */
     private int level = 1;
-    private int anserednum;
+    private int answerednum;
     public float TC = 0.5f;
     private float passedtime;
     public bool[] colorable= { false, true, true, true, false, false, true, false };
@@ -133,7 +133,7 @@ public class Main : MonoBehaviour
                         TimerPanel.SetActive(false);
                         CheckPanel.SetActive(true);
                         scenenum = 3;
-                        anserednum = 0;
+                        answerednum = 0;
                         CPContect2.SetActive(false);
                         CPQuestion.SetActive(true);
                         if (CPContect2.transform.childCount >= 2)
@@ -147,7 +147,7 @@ public class Main : MonoBehaviour
                 }
                     break;
             case 3:
-                if (anserednum == level)
+                if (answerednum == level)
                 {
                     CheckPanel.SetActive(false);
                     CollectPanel.SetActive(true);
@@ -254,9 +254,9 @@ public class Main : MonoBehaviour
     }
     public void BuCheck(int num)
     {
-        if(colornums[anserednum] == num)
+        if(colornums[answerednum] == num)
         {
-            anserednum++;
+            answerednum++;
         }
         else
         {
@@ -292,7 +292,7 @@ public class Main : MonoBehaviour
                 BackColor = Color.black;
                 break;
         }
-        if (anserednum == 1)
+        if (answerednum == 1)
         {
             CPContect2.SetActive(true);
             CPQuestion.SetActive(false);
