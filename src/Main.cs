@@ -45,7 +45,7 @@ public class Main : MonoBehaviour
     public bool[] colorable= { false, true, true, true, false, false, true, false };
     private List<int> colorableindex = new List<int>() { 0 };
     private int colorablenum;
-    private int nowcolorablenum = 1;
+    private int nowcolornum = 1;
     public Sprite[] colorimages;
     public Sprite[] colorimagesH;
     public List<int> colornums = new List<int>() { 0 };
@@ -101,17 +101,17 @@ public class Main : MonoBehaviour
                     }
                     else
                     { RPImage.sprite = colorimages[colornums[0]]; }
-                    nowcolorablenum = 1;
+                    nowcolornum = 1;
                 }
                 break;
             case 2:
-                if(Time.time - passedtime <= TC * nowcolorablenum)
+                if(Time.time - passedtime <= TC * nowcolornum)
                 {
-                    TimerSet(Time.time - passedtime - TC * (nowcolorablenum - 1));
+                    TimerSet(Time.time - passedtime - TC * (nowcolornum - 1));
                 }
                 else
                 {
-                    if(nowcolorablenum + 1 <= level)
+                    if(nowcolornum + 1 <= level)
                     {
                         colornums.Add(colorableindex[Random.Range(0,colorableindex.Count)]);
                         while(colorableindex.Count >= 2 && colornums[colornums.Count - 1] == colornums[colornums.Count - 2])
@@ -125,7 +125,7 @@ public class Main : MonoBehaviour
                         else
                         { RPImage.sprite = colorimages[colornums[colornums.Count - 1]]; }
                         TimerSet(0);
-                        nowcolorablenum++;
+                        nowcolornum++;
                     }
                     else
                     {
