@@ -182,21 +182,21 @@ public class Main : MonoBehaviour
                 break;
         }
     }
-    private void TimerSet(float ftime)
+    private void TimerSet(float elapsed)
     {
-        float Aftime = TC;
+        float fulltime = TC;
         switch (scenenum)
         {
             case 1:
-                Aftime = 2;
+                fulltime = 2;
                 break;
             case 4:
-                Aftime = 1;
+                fulltime = 1;
                 break;
         }
-        TimeTMPUGUI.text = (Aftime - ftime).ToString("F2");
-        TimerImage.fillAmount = (Aftime - ftime) / Aftime;
-        SubTimerImage.fillAmount = (Aftime - ftime) / Aftime;
+        TimeTMPUGUI.text = (fulltime - elapsed).ToString("F2");
+        TimerImage.fillAmount = (fulltime - elapsed) / fulltime;
+        SubTimerImage.fillAmount = (fulltime - elapsed) / fulltime;
     }
     public void BuStart()
     {
